@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using RENSARIO.Interfaces;
 using UnityEngine;
 
 namespace RENSARIO.Combat
