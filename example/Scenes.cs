@@ -120,10 +120,10 @@ public static class Scenes
         Host.Set(Make("Camera", null, new Vector3(0, 20, -10)).AddComponent<CameraFollow>(), "locationOffset", new Vector3(0, 20, -10));
         Make("GameObjectPool", null).AddComponent<GameObjectPool>();
 
-        var arty = Enemy<CarEnemyArty>(new Vector3(25, 2, 25), explosion, projectile);
+        var arty = Enemy<CarEnemyArty>(new Vector3(40, 2, 40), explosion, projectile);
         arty.animator = arty.gameObject.AddComponent<Animator>();
-        Enemy<CarEnemyDigger>(new Vector3(-25, 2, 25), explosion, projectile);
-        var ram = Enemy<CarEnemyRam>(new Vector3(0, 2, -30), explosion, projectile);
+        Enemy<CarEnemyDigger>(new Vector3(-40, 2, 40), explosion, projectile);
+        var ram = Enemy<CarEnemyRam>(new Vector3(0, 2, -50), explosion, projectile);
         ram.animator = ram.gameObject.AddComponent<Animator>();
 
         var prop = Host.Prefab("Crate").AddComponent<PropHit>();
@@ -229,9 +229,9 @@ public static class Scenes
 
     private static T Enemy<T>(Vector3 position, GameObject explosion, BaseProjectile projectile) where T : CarEnemy
     {
-        var enemy = Car<T>(Make(typeof(T).Name, null, position), Team.Hostile, 120);
+        var enemy = Car<T>(Make(typeof(T).Name, null, position), Team.Hostile, 130);
         enemy.carControl = enemy.GetComponent<HoverCarController>();
-        enemy.carControl.maxSpeed = 12;
+        enemy.carControl.maxSpeed = 14;
         enemy.explosionPrefab = explosion;
         enemy.source = enemy.gameObject.AddComponent<AudioSource>();
         enemy.clip = new[] { Clip("Engage", 1) };
