@@ -44,8 +44,7 @@ public struct PID
         force = 0;
         curPos = current;
         float error = target - curPos;
-        // The integral term here uses only the current error times deltaTime.
-        integrator = error * deltaTime;
+        integrator += error * deltaTime;
         // The first call differentiates against a lastError of zero, which can produce a spike.
         float derivative = (error - lastError) / deltaTime;
         lastError = error;

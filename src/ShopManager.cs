@@ -26,7 +26,7 @@ public class ShopManager : MonoBehaviour
     {
         CreateCards();
         // Funds must exceed the cost; an exact match is not enough.
-        shuffleButton.enabled = GameManager.Instance.funds > shuffleCost;
+        shuffleButton.interactable = GameManager.Instance.funds > shuffleCost;
         shuffleCostText.text = "Shuffle Cards: $" + shuffleCost.ToString();
         UpdateStats();
     }
@@ -155,8 +155,8 @@ public class ShopManager : MonoBehaviour
         ClearCards();
         CreateCards();
         GameManager.Instance.RemoveFunds(shuffleCost);
-        // Grows by a fixed step rather than by a factor: 15, then 16.1, then 17.2.
-        shuffleCost += shuffleCostMultiplier;
+        // Grows by a factor: 15, then 16.5, then 18.15.
+        shuffleCost *= shuffleCostMultiplier;
         UpdatePrices();
     }
 

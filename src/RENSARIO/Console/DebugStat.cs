@@ -18,8 +18,6 @@ namespace RENSARIO.Console
         {
             style.flexDirection = FlexDirection.Row;
 
-            // The ": " separator is added only here; the UXML path below sets the name label
-            // without it.
             nameLabel = new Label(name + ": ");
             valueLabel = new Label(value);
             Add(nameLabel);
@@ -50,7 +48,7 @@ namespace RENSARIO.Console
                 base.Init(ve, bag, cc);
 
                 DebugStat debugStat = (DebugStat)ve;
-                debugStat.nameLabel.text = nameAttr.GetValueFromBag(bag, cc);
+                debugStat.nameLabel.text = nameAttr.GetValueFromBag(bag, cc) + ": ";
                 debugStat.valueLabel.text = valueAttr.GetValueFromBag(bag, cc);
             }
         }

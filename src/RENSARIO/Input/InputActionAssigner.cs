@@ -81,7 +81,7 @@ namespace RENSARIO.Input
                 {
                     var method = methods[i];
                     int actionIndex = Array.IndexOf(actions, bindedActions[i]);
-                    asset.actionMaps[selectedActionIndex].actions[actionIndex].Enable();
+                    asset.actionMaps[selectedActionIndex].actions[actionIndex].Disable();
 
                     // A fresh delegate over the same method and target compares equal to the one
                     // added in Enable, so the -= calls remove it.
