@@ -258,19 +258,13 @@ namespace UnityEngine
             set => m_LocalRotation = parent == null ? value : parent.rotation.Inverse * value;
         }
 
-        public Transform parent
-        {
-            get => m_Parent;
-            set => SetParent(value);
-        }
+        public Transform parent => m_Parent;
 
         public Transform root => parent == null ? this : parent.root;
 
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-
-        public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
 

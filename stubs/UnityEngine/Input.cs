@@ -50,8 +50,6 @@ namespace UnityEngine.InputSystem
 
     public enum InputActionPhase
     {
-        Disabled,
-        Waiting,
         Started,
         Performed,
         Canceled

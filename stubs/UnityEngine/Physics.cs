@@ -40,12 +40,6 @@ namespace UnityEngine
             set => m_AngularVelocity = value;
         }
 
-        public float mass
-        {
-            get => m_Mass;
-            set => m_Mass = value;
-        }
-
         public bool useGravity
         {
             get => m_UseGravity;
@@ -149,7 +143,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
     }
 
@@ -219,7 +212,7 @@ namespace UnityEngine
                 if (!inside && near <= far && near <= nearest)
                 {
                     nearest = near;
-                    hitInfo = new RaycastHit { point = origin + direction * near, distance = near, collider = collider };
+                    hitInfo = new RaycastHit { point = origin + direction * near, collider = collider };
                 }
             }
             return hitInfo.collider != null;

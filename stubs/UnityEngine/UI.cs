@@ -61,8 +61,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => calls.Add(call);
 
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-
         public void Invoke()
         {
             InvokePersistent(Array.Empty<object>());
