@@ -28,7 +28,7 @@ public static class Program
         }
     }
 
-    public static void Run(string line)
+    private static void Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         var command = words.FirstOrDefault();
@@ -55,7 +55,7 @@ public static class Program
                 Host.Step();
                 break;
             case "type":
-                GameConsole.Instance.ParseCommand(line.Substring(4).Trim());
+                Host.Guard(() => GameConsole.Instance.ParseCommand(line.Substring(4).Trim()));
                 Host.Step();
                 break;
             case null:
