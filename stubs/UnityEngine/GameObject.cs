@@ -19,10 +19,6 @@ namespace UnityEngine
             this.name = name;
             Attach(Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform());
             Host.sceneObjects.Add(this);
-            foreach (var type in components.Where(type => !typeof(Transform).IsAssignableFrom(type)))
-            {
-                AddComponent(type);
-            }
         }
 
         public Transform transform { get; private set; }
@@ -64,11 +60,9 @@ namespace UnityEngine
             }
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        private Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            var component = (Component)Activator.CreateInstance(type, true);
+            var component = (T)Activator.CreateInstance(typeof(T), true);
             Serializer.Fill(component, typeof(Component), 0);
             Attach(component);
             Host.Wake(component);
