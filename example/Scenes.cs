@@ -220,7 +220,7 @@ public static class Scenes
     {
         var pad = Make("Pad", car.transform, new Vector3(x, 0, z)).AddComponent<HoverPad>();
         var height = new PIDPhysicsEngine(PIDPhysicsEngine.Type.Distance, PIDPhysicsEngine.Direction.Up, PIDPhysicsEngine.Space.Local,
-            new PID(30, 20, 2, 5), 1, 1.5f, ~(1 << CarLayer));
+            new PID(30, 20, 0, 5), 1, 1.5f, ~(1 << CarLayer));
         var grip = new PIDPhysicsEngine(PIDPhysicsEngine.Type.Velocity, PIDPhysicsEngine.Direction.Right, PIDPhysicsEngine.Space.Local,
             new PID(10, 3, 0, 0), 1, 0, -1);
         Host.Set(pad, "engines", new[] { height, grip });

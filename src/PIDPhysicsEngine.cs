@@ -104,8 +104,8 @@ public struct PIDPhysicsEngine
     }
 
     /// <summary>
-    /// The ray length equals the target distance. When nothing is hit, the result is _value, the
-    /// PID error is zero and no force is produced.
+    /// The ray length equals the target distance. When nothing is hit, the result is _value and the
+    /// PID error is zero; only the integral term, if any, still acts.
     /// </summary>
     private float GetDistance(Transform transform)
     {

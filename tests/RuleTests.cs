@@ -210,6 +210,27 @@ public class RuleTests : Game
     }
 
     [Fact]
+    public void PadsBringACarPushedUpOrDownBackToTheirHeight()
+    {
+        Play();
+        foreach (var enemy in Host.FindAll<CarEnemy>().ToList())
+        {
+            enemy.gameObject.SetActive(false);
+        }
+
+        Player.carControl.ToggleBreaks(true);
+        foreach (var push in new[] { 1f, -1f })
+        {
+            Host.Run(20);
+            Player.GetRigidbody().velocity = new Vector3(0, push, 0);
+            Host.Run(10);
+            Assert.InRange(Player.transform.position.y, 1.3f, 1.7f);
+            Host.Run(5);
+            Assert.InRange(Player.transform.position.y, 1.3f, 1.7f);
+        }
+    }
+
+    [Fact]
     public void PoolReusesSpentObjectsWithTheSameId()
     {
         var pool = new GameObject("Pool").AddComponent<GameObjectPool>();
