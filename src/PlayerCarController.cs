@@ -30,8 +30,7 @@ public class PlayerCarController : MonoBehaviour
         {
             playerCar = Instantiate(playerPrefab, playerSpawnPoint, Quaternion.identity);
             
-            // The camera follows this controller's transform, not the spawned car.
-            CameraFollow.Instance.SetTarget(transform);
+            CameraFollow.Instance.SetTarget(playerCar.transform);
 
             // Requires at least one entry in weaponPrefabs.
             AddWeapon(weaponPrefabs[0]);

@@ -5,7 +5,8 @@ using UnityEngine;
 public class ScriptReferenceHelper
 {
     /// <summary>
-    /// Returns null for a missing asset or a class name that Type.GetType cannot resolve.
+    /// Returns null for a missing asset, a text with no class, or a class name that Type.GetType
+    /// cannot resolve.
     /// </summary>
     public static Type GetScriptType(TextAsset scriptReference)
     {
@@ -14,7 +15,8 @@ public class ScriptReferenceHelper
             return null;
         }
 
-        return Type.GetType(GetClassNameFromCsFile(scriptReference.text));
+        string className = GetClassNameFromCsFile(scriptReference.text);
+        return className == null ? null : Type.GetType(className);
     }
 
     private static string GetClassNameFromCsFile(string code)

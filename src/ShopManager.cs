@@ -142,7 +142,7 @@ public class ShopManager : MonoBehaviour
         cardList.RemoveAll(x => x == null);
         foreach (Card card in cardList)
         {
-            card.buyButton.interactable = GameManager.Instance.funds > card.playerStats.Price;
+            card.buyButton.interactable = card.transform.parent == shopPanel && GameManager.Instance.funds > card.playerStats.Price;
         }
     }
 

@@ -6,11 +6,11 @@ public class WeaponStat : Stat
     public CarWeaponBase.WeaponType weaponType;
 
     /// <summary>
-    /// Returns the total unchanged when weaponType is non-zero.
+    /// Returns the total unchanged when the weapon's or this stat's weaponType is non-zero.
     /// </summary>
     public float GetStat(float stat, CarWeaponBase.WeaponType weaponType)
     {
-        weaponType |= weaponType;
+        weaponType |= this.weaponType;
         if (weaponType != 0)
         {
             return stat;

@@ -106,6 +106,8 @@ public class musicManagerScript : MonoBehaviour
     public void Pause()
     {
         isPaused = true;
+        audiosourcesToMute.Clear();
+        audiosourcesToUnmute.Clear();
         audiosourcesToUnmute.Add(pauseMusic);   // adding the pause music to the unmute list
         pauseMusic.loop = true;              // setting the pause music to loop
         if (isShop){
@@ -163,6 +165,7 @@ public class musicManagerScript : MonoBehaviour
         drumslo.mute = false;
         drumshi.mute = false;
         shopMusic.mute=true;
+        pauseMusic.Stop();
     }
 
     void StopOnNextFinish()
@@ -214,10 +217,10 @@ public class musicManagerScript : MonoBehaviour
         if(nextEventTime<AudioSettings.dspTime){
 
             //determine the next event
-            int event32NTime = Mathf.CeilToInt((float)(actualLoopTime/actual32thTimer))%nextEvent32Notes;
-            // The next beat-aligned moment, which dying enemies wait for. nextEvent32Notes must be
-            // non-zero or the modulo above throws.
-            nextEventTime = (event32NTime* actual32thTimer)+AudioSettings.dspTime;
+            int event32NTime = Mathf.CeilToInt((float)(actualLoopTime/actual32thTimer/nextEvent32Notes))*nextEvent32Notes;
+            // The next step from playStartTime that is a multiple of nextEvent32Notes, which dying
+            // enemies wait for.
+            nextEventTime = (event32NTime* actual32thTimer)+playStartTime;
         }
 
 

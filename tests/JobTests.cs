@@ -228,6 +228,9 @@ public class JobTests : Game
         shop.CreateCard(card.playerStats);
         var owned = shop.cardsPanel.GetChild(0).GetComponent<Card>();
         Assert.False(owned.buyButton.interactable);
+        GameManager.Instance.funds = 1000;
+        shop.BuyCard(Host.FindAll<Card>().First(x => x != owned));
+        Assert.False(owned.buyButton.interactable);
         Host.Click(Button("Close"));
         Assert.False(shop.gameObject.activeSelf);
         Assert.Equal(1, Time.timeScale);
@@ -322,9 +325,12 @@ public class JobTests : Game
         Assert.Single(music.basshi.told);
         Assert.Single(new[] { music.riser1, music.riser2 }.SelectMany(x => x.told), x => Math.Abs(x.dspTime - (music.lastTransition - music.riserPreStart)) < 1e-6);
         Assert.True(music.nextEventTime >= AudioSettings.dspTime);
+        Assert.Equal(0, Math.IEEERemainder(music.nextEventTime - music.drumslo.told[0].dspTime, 60.0 / 140 * 4), 3);
 
+        var drums = music.drumslo.told.Count;
         GameConsole.Instance.ParseCommand("shop");
         Host.Run(0.1f);
+        Assert.Equal(drums, music.drumslo.told.Count);
         Assert.True(music.drumslo.mute);
         Assert.True(music.shopMusic.isPlaying && !music.shopMusic.mute);
         Assert.True(music.pauseMusic.isPlaying);
@@ -332,12 +338,14 @@ public class JobTests : Game
         Host.Run(0.1f);
         Assert.False(music.drumslo.mute);
         Assert.True(music.shopMusic.mute);
+        Assert.False(music.pauseMusic.isPlaying);
     }
 
     [Fact]
     public void ConsoleCollectsLogsAndRunsCommands()
     {
         Play();
+        UnityEngine.Object.Instantiate(GameConsole.Instance);
         var logs = new List<string>();
         Application.logMessageReceived += (text, stack, type) => logs.Add(text);
         var console = GameConsole.Instance;

@@ -32,6 +32,7 @@ public class RuleTests : Game
 
         Assert.Equal(4, new WeaponStat { value = 4 }.GetStat(0, CarWeaponBase.WeaponType.Default));
         Assert.Equal(0, new WeaponStat { value = 4 }.GetStat(0, (CarWeaponBase.WeaponType)1));
+        Assert.Equal(0, new WeaponStat { value = 4, weaponType = (CarWeaponBase.WeaponType)1 }.GetStat(0, CarWeaponBase.WeaponType.Default));
     }
 
     [Fact]
@@ -131,6 +132,7 @@ public class RuleTests : Game
 
         states.AddGameState(first);
         states.AddGameState(second);
+        Object.Instantiate(states);
         Assert.Equal(0.5f, Time.timeScale);
         states.RemoveGameState(first);
         Assert.Equal(0.5f, Time.timeScale);
@@ -244,5 +246,17 @@ public class RuleTests : Game
         Assert.Same(first, pool.GetFromPool(prefab));
         Assert.True(first.IsAlive);
         Assert.NotSame(first, pool.GetFromPool(prefab));
+
+        Host.Set(first, "triggerCollider", first.gameObject.AddComponent<BoxCollider>());
+        var homingTarget = new GameObject("Target").transform;
+        homingTarget.position = new Vector3(0, 0, -10);
+        first.Fire(pool.transform, homingTarget, 0, null, null);
+        Host.Step();
+        first.OnHit(null);
+        Host.Run(20);
+        Assert.Same(first, pool.GetFromPool(prefab));
+        first.Fire(pool.transform, new Vector3(0, 0, 10), 0, null, null);
+        Host.Run(1);
+        Assert.True(first.transform.position.z > 0);
     }
 }

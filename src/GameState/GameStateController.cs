@@ -20,10 +20,11 @@ namespace GameState
             if(instance == null)
                 instance = this;
             else 
+            {
                 Destroy(gameObject);
+                return;
+            }
 
-            // Also runs on a duplicate that is being destroyed; Destroy waits until the frame
-            // ends, so it still pushes the default state.
             AddGameState(defaultState);
         }
 

@@ -198,6 +198,7 @@ namespace RENSARIO.Combat
         public void OnGetFromPool()
         {
             enabled = true;
+            target = null;
             if(trailRenderer)
                 trailRenderer.enabled = true;
             if(meshRenderer)

@@ -86,10 +86,14 @@ namespace RENSARIO.Console
 
         /// <summary>
         /// Order matters: the input binding needs this instance as its target, and the scan refills
-        /// the command table emptied by the last OnDisable.
+        /// the command table emptied by the last OnDisable. A duplicate that Awake destroys binds
+        /// nothing.
         /// </summary>
         public void OnEnable()
         {
+            if (Instance != null && Instance != this)
+                return;
+
             input.Enable(this);
             Application.logMessageReceived += HandleLog;
             GetCommandAttributes();
@@ -97,11 +101,11 @@ namespace RENSARIO.Console
 
         /// <summary>
         /// Also clears every command, including ones added through AddCommand, and releases the
-        /// singleton slot.
+        /// singleton slot. A destroyed duplicate leaves both to the kept console.
         /// </summary>
         public void OnDisable()
         {
-            if (input == null)
+            if (input == null || (Instance != null && Instance != this))
                 return;
 
             input.Disable();

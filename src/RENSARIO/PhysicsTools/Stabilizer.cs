@@ -28,7 +28,7 @@ namespace RENSARIO.PhysicsTools
 
         void FixedUpdate()
         {
-            if (rigid == null)
+            if (rigid == null || speed == 0)
             {
                 return;
             }
