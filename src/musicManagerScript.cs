@@ -209,7 +209,7 @@ public class musicManagerScript : MonoBehaviour
         // DETERMINE THE 32th timing 
         double actualLoopTime = AudioSettings.dspTime - playStartTime;
         // Seconds per thirty-second note: at 140 bpm, 60 / 140 / 8 ≈ 0.0536 s.
-        double actual32thTimer = 60.0/(double)bpm/8.0; 
+        double actual32thTimer = 60.0/bpm/8.0; 
         // Position within the 256-step loop, counted from playStartTime.
         current32th =   Mathf.FloorToInt((float)(actualLoopTime/actual32thTimer))% total32thInMeasure;
 
@@ -343,29 +343,29 @@ public class musicManagerScript : MonoBehaviour
 
     }
     
-    void UnmuteAfterTime(List <AudioSource> audioSources, double unmuteTimey)
+    void UnmuteAfterTime(List <AudioSource> audioSources, double unmuteDelay)
     {
-        StartCoroutine(UnmuteAfterTimeCR(audioSources, unmuteTimey));
+        StartCoroutine(UnmuteAfterTimeCR(audioSources, unmuteDelay));
     }
 
-    IEnumerator UnmuteAfterTimeCR(List <AudioSource> audioSources, double muteTimey)
+    IEnumerator UnmuteAfterTimeCR(List <AudioSource> audioSources, double unmuteDelay)
     {  
         // Waits a relative time in scaled seconds, so it stalls while timeScale is 0.
-        yield return new WaitForSeconds((float)muteTimey);
+        yield return new WaitForSeconds((float)unmuteDelay);
         foreach (AudioSource source in audioSources){
             if (source != null)
                 source.mute = false;
         }
     }
 
-    void MuteAfterTime(List <AudioSource> audioSources, double clipDuration)
+    void MuteAfterTime(List <AudioSource> audioSources, double muteTime)
     {
-        StartCoroutine(MuteAfterTimeCoroutine(audioSources, clipDuration));
+        StartCoroutine(MuteAfterTimeCoroutine(audioSources, muteTime));
     }
 
-    IEnumerator MuteAfterTimeCoroutine(List <AudioSource> audioSources, double timetime) {
+    IEnumerator MuteAfterTimeCoroutine(List <AudioSource> audioSources, double muteTime) {
         // Here the argument is an absolute DSP time. A time already past waits 0.
-        float waitTime = (float)(timetime- AudioSettings.dspTime);
+        float waitTime = (float)(muteTime- AudioSettings.dspTime);
         yield return new WaitForSeconds(waitTime > 0 ? waitTime : 0);
         foreach (AudioSource source in audioSources){
             if (source != null)
