@@ -48,18 +48,18 @@ namespace RENSARIO.Combat
 			
          if (list.Count > 0)
          {
-            ITargetable t = null;
-            var d = float.PositiveInfinity;
+            ITargetable closest = null;
+            var closestDistance = float.PositiveInfinity;
             foreach(ITargetable node in list)
             {
-               var cd = Vector3.Distance(transform.position, node.Transform.position);
-               if(cd < d && cd < range)
+               var distance = Vector3.Distance(transform.position, node.Transform.position);
+               if(distance < closestDistance && distance < range)
                {
-                  d = cd;
-                  t  = node;
+                  closestDistance = distance;
+                  closest = node;
                }
             }
-            return t;
+            return closest;
          }
 			
          return null;
