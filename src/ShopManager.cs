@@ -54,7 +54,7 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     public void UpdateStats()
     {
-        PlayerStats totalPlayerStats = StatsManager.Instance.baseStats;
+        PlayerStats basePlayerStats = StatsManager.Instance.baseStats;
         float totalSteeringSpeedMod = 0;
         float totalMoveSpeedMod = 0;
         float totalHealthMod = 0;
@@ -85,17 +85,17 @@ public class ShopManager : MonoBehaviour
         }
 
         statsText.text = "Base Stats:\n";
-        statsText.text += $"Steering Speed: {totalPlayerStats.SteeringSpeed.value}\n";
-        statsText.text += $"Move Speed: {totalPlayerStats.MoveSpeed.value}\n";
-        statsText.text += $"Health: {totalPlayerStats.Health.value}\n";
-        statsText.text += $"Armor: {totalPlayerStats.Armor.value}\n";
-        statsText.text += $"Damage: {totalPlayerStats.Damage.value}\n";
-        statsText.text += $"Attack Speed: {totalPlayerStats.AttackSpeed.value}\n";
-        statsText.text += $"Range: {totalPlayerStats.Range.value}\n";
-        statsText.text += $"Knockback: {totalPlayerStats.Knockback.value}\n";
-        statsText.text += $"Area of Effect Range: {totalPlayerStats.AreaOfEffectRange.value}\n";
-        statsText.text += $"Bullet Speed: {totalPlayerStats.BulletSpeed.value}\n";
-        statsText.text += $"Bullet Amount: {totalPlayerStats.BulletAmount.value}\n";
+        statsText.text += $"Steering Speed: {basePlayerStats.SteeringSpeed.value}\n";
+        statsText.text += $"Move Speed: {basePlayerStats.MoveSpeed.value}\n";
+        statsText.text += $"Health: {basePlayerStats.Health.value}\n";
+        statsText.text += $"Armor: {basePlayerStats.Armor.value}\n";
+        statsText.text += $"Damage: {basePlayerStats.Damage.value}\n";
+        statsText.text += $"Attack Speed: {basePlayerStats.AttackSpeed.value}\n";
+        statsText.text += $"Range: {basePlayerStats.Range.value}\n";
+        statsText.text += $"Knockback: {basePlayerStats.Knockback.value}\n";
+        statsText.text += $"Area of Effect Range: {basePlayerStats.AreaOfEffectRange.value}\n";
+        statsText.text += $"Bullet Speed: {basePlayerStats.BulletSpeed.value}\n";
+        statsText.text += $"Bullet Amount: {basePlayerStats.BulletAmount.value}\n";
 
         statsText.text += $"\nMods:\n";
         statsText.text += $"Steering Speed: {totalSteeringSpeedMod}\n";
@@ -111,17 +111,17 @@ public class ShopManager : MonoBehaviour
         statsText.text += $"Bullet Amount: {totalBulletAmountMod}\n";
 
         statsText.text += $"\nTotal:\n";
-        statsText.text += $"Steering Speed: {totalPlayerStats.SteeringSpeed.value + totalSteeringSpeedMod}\n";
-        statsText.text += $"Move Speed: {totalPlayerStats.MoveSpeed.value + totalMoveSpeedMod}\n";
-        statsText.text += $"Health: {totalPlayerStats.Health.value + totalHealthMod}\n";
-        statsText.text += $"Armor: {totalPlayerStats.Armor.value + totalArmorMod}\n";
-        statsText.text += $"Damage: {totalPlayerStats.Damage.value + totalDamageMod}\n";
-        statsText.text += $"Attack Speed: {totalPlayerStats.AttackSpeed.value + totalAttackSpeedMod}\n";
-        statsText.text += $"Range: {totalPlayerStats.Range.value + totalRangeMod}\n";
-        statsText.text += $"Knockback: {totalPlayerStats.Knockback.value + totalKnockbackMod}\n";
-        statsText.text += $"Area of Effect Range: {totalPlayerStats.AreaOfEffectRange.value + totalAreaOfEffectRangeMod}\n";
-        statsText.text += $"Bullet Speed: {totalPlayerStats.BulletSpeed.value + totalBulletSpeedMod}\n";
-        statsText.text += $"Bullet Amount: {totalPlayerStats.BulletAmount.value + totalBulletAmountMod}\n";
+        statsText.text += $"Steering Speed: {basePlayerStats.SteeringSpeed.value + totalSteeringSpeedMod}\n";
+        statsText.text += $"Move Speed: {basePlayerStats.MoveSpeed.value + totalMoveSpeedMod}\n";
+        statsText.text += $"Health: {basePlayerStats.Health.value + totalHealthMod}\n";
+        statsText.text += $"Armor: {basePlayerStats.Armor.value + totalArmorMod}\n";
+        statsText.text += $"Damage: {basePlayerStats.Damage.value + totalDamageMod}\n";
+        statsText.text += $"Attack Speed: {basePlayerStats.AttackSpeed.value + totalAttackSpeedMod}\n";
+        statsText.text += $"Range: {basePlayerStats.Range.value + totalRangeMod}\n";
+        statsText.text += $"Knockback: {basePlayerStats.Knockback.value + totalKnockbackMod}\n";
+        statsText.text += $"Area of Effect Range: {basePlayerStats.AreaOfEffectRange.value + totalAreaOfEffectRangeMod}\n";
+        statsText.text += $"Bullet Speed: {basePlayerStats.BulletSpeed.value + totalBulletSpeedMod}\n";
+        statsText.text += $"Bullet Amount: {basePlayerStats.BulletAmount.value + totalBulletAmountMod}\n";
     }
 
     private void CreateCards()
