@@ -79,7 +79,7 @@ public class AimKinametic : MonoBehaviour
         // about 1/3 s.
         while (weight != 1)
         {
-            weight = Mathf.Clamp01(weight += Time.deltaTime * blendSpeed);
+            weight = Mathf.Clamp01(weight + Time.deltaTime * blendSpeed);
             yield return null;
         }
 
@@ -90,7 +90,7 @@ public class AimKinametic : MonoBehaviour
     {
         while (weight != 0)
         {
-            weight = Mathf.Clamp01(weight -= Time.deltaTime * blendSpeed);
+            weight = Mathf.Clamp01(weight - Time.deltaTime * blendSpeed);
             yield return null;
         }
         // make sure we set target to null after so we can disable the object
@@ -120,20 +120,20 @@ public class AimKinametic : MonoBehaviour
     private Vector3 GetTargetPosition()
     {
         // get the direction from the transform to the target position
-        Vector3 targetDirecion;
+        Vector3 targetDirection;
         if (targetTransform && aimPosition == Vector3.zero)
         {
-            targetDirecion = (targetTransform.position + offSet) - aimTransform.position;
+            targetDirection = (targetTransform.position + offSet) - aimTransform.position;
         }
         else
         {
-            targetDirecion = aimPosition - aimTransform.position;
+            targetDirection = aimPosition - aimTransform.position;
         }
         // Determine the direction we are currently 'looking at' or have selected as a direction
         var aimDirection = aimTransform.forward;
         float blendOut = 0f;
         // Calculate the angle from the targetDirection and the currently aimed at direction
-        float targetAngle = Vector3.Angle(targetDirecion, aimDirection);
+        float targetAngle = Vector3.Angle(targetDirection, aimDirection);
         // Grows by 1 for every 50° past the limit. With a limit of 90°, a target at 115° adds 0.5.
         if (targetAngle > angleLimit)
         {
@@ -141,7 +141,7 @@ public class AimKinametic : MonoBehaviour
             blendOut += (targetAngle - angleLimit) / 50;
         }
         // get the distance to the target
-        float targetDistance = targetDirecion.magnitude;
+        float targetDistance = targetDirection.magnitude;
         // With a limit of 1.5, a target at 1.0 adds 0.5. The sum may pass 1, but Slerp clamps it.
         if (targetDistance < distanceLimit)
         {
@@ -149,7 +149,7 @@ public class AimKinametic : MonoBehaviour
             blendOut += distanceLimit - targetDistance;
         }
         // interpolate between the target direction position and the aim direction
-        Vector3 direction = Vector3.Slerp(targetDirecion, aimDirection, blendOut);
+        Vector3 direction = Vector3.Slerp(targetDirection, aimDirection, blendOut);
         // The override is used up here.
         aimPosition = Vector3.zero;
         return aimTransform.position + direction;

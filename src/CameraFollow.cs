@@ -45,9 +45,7 @@ public class CameraFollow : MonoBehaviour
         if (!target)
              return;
 
-        Vector3 desiredPosition = Vector3.zero;
-
-        desiredPosition = target.position + locationOffset;
+        Vector3 desiredPosition = target.position + locationOffset;
         
 
 

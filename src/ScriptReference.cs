@@ -26,7 +26,7 @@ public class ScriptReference<T> where T : class, ICloneable
         if (this.script != null)
         {
             result = this.script.Clone() as T;
-        };
+        }
 
         return result;
     }
