@@ -146,7 +146,7 @@ namespace RENSARIO.Console
             // The closure holds newLog, so clicking shows that entry's stack trace.
             newLog.button.button.onClick.AddListener(() => 
             {
-                selectedLog.text = newLog.log;
+                selectedLog.text = newLog.stackTrace;
             });
             newLog.InitButton(GetColor(type));
 		}
@@ -175,22 +175,22 @@ namespace RENSARIO.Console
         /// </summary>
         public void ParseCommand(string value)
         {
-            string[] array = value.Split(" ");
-            if (commandActions.ContainsKey(array[0]))
+            string[] words = value.Split(" ");
+            if (commandActions.ContainsKey(words[0]))
             {
-                var args = commandActions[array[0]].GetMethodInfo().GetParameters();
+                var parameters = commandActions[words[0]].GetMethodInfo().GetParameters();
                 var argList = new List<object>();
-                for(int i = 1; i < array.Length; i++)
+                for(int i = 1; i < words.Length; i++)
                 {
                     // Each word is converted to its parameter's type with the current culture. A
                     // word that does not convert throws, and more words than parameters run past
-                    // args and throw.
-                    argList.Add(Convert.ChangeType(array[i], args[i-1].ParameterType));
+                    // the parameters and throw.
+                    argList.Add(Convert.ChangeType(words[i], parameters[i-1].ParameterType));
                 }
                 // Fewer words than parameters makes DynamicInvoke throw on the argument count.
-                commandActions[array[0]].DynamicInvoke(argList.ToArray());
+                commandActions[words[0]].DynamicInvoke(argList.ToArray());
             }
-            else if (array[0] == "help")
+            else if (words[0] == "help")
             {
                 string filler = "Commands: \n";
                 foreach (KeyValuePair<string, Delegate> action in commandActions)

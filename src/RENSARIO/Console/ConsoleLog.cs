@@ -3,12 +3,12 @@ using UnityEngine;
 namespace RENSARIO.Console
 {
 	/// <summary>
-	/// One distinct log message. logName holds the message text and log holds its stack trace.
+	/// One distinct log message: logName holds its text and stackTrace its stack trace.
 	/// </summary>
 	public class ConsoleLog
     {
         public string logName;
-        public string log;
+        public string stackTrace;
         public LogType logType = LogType.Log;
         /// <summary>
         /// Starts at 1 for the occurrence that created the entry.
@@ -16,10 +16,10 @@ namespace RENSARIO.Console
         public int amount = 1;
         public LogButton button;
 
-		public ConsoleLog(string logName, string log, LogType logType) 
+		public ConsoleLog(string logName, string stackTrace, LogType logType) 
 		{
             this.logName = logName;
-            this.log = log;
+            this.stackTrace = stackTrace;
             this.logType = logType;
 		}
 
