@@ -121,26 +121,26 @@ namespace RENSARIO.Combat
                 currPos.y = 0;
                 targetPosition.y = 0;
 
-                Vector3 currPosition = Vector3.MoveTowards(currPos, targetPosition, Time.deltaTime * moveSpeed);
+                Vector3 nextPosition = Vector3.MoveTowards(currPos, targetPosition, Time.deltaTime * moveSpeed);
 
                 float distStart = Vector3.Distance(startPos, targetPosition);
-                float distCurr = Vector3.Distance(startPos, currPosition);
-                float distCurrToTarget = Vector3.Distance(targetPosition, currPosition);
+                float distCurr = Vector3.Distance(startPos, nextPosition);
+                float distCurrToTarget = Vector3.Distance(targetPosition, nextPosition);
 
                 float y = Mathf.Lerp(startY, targetPos.y, distCurr / distStart);
                 // With distStart 10 and distCurr 5, arc = arcHeight*5*5/(0.25*100) = arcHeight. If
                 // start and target match, distStart is 0 and this divides by zero.
                 float arc = arcHeight * distCurr * distCurrToTarget / (0.25f * distStart * distStart);
 
-                currPosition.y = y + arc;
+                nextPosition.y = y + arc;
 
                 // LookRotation of a zero vector gives no usable facing, so rotation is skipped
                 // when the projectile hasn't moved.
-                if (currPosition - transform.position != Vector3.zero)
+                if (nextPosition - transform.position != Vector3.zero)
                 {
-                    transform.rotation = Quaternion.LookRotation(currPosition - transform.position);
+                    transform.rotation = Quaternion.LookRotation(nextPosition - transform.position);
                 }
-                transform.position = currPosition;
+                transform.position = nextPosition;
                 // The trigger is turned on only after the first move, so it cannot hit anything at
                 // the spawn point.
                 triggerCollider.enabled = true;
