@@ -10,8 +10,7 @@ public class musicManagerScript : MonoBehaviour
 { 
     public bool isStopped;
     /// <summary>
-    /// 256 thirty-second notes make 32 quarter-note beats. Start sets this again, so the Inspector
-    /// value is overwritten.
+    /// 256 thirty-second notes make 32 quarter-note beats. Start sets this again.
     /// </summary>
     private int total32thInMeasure = 256;
     public float intensity;

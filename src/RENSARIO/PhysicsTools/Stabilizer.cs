@@ -10,7 +10,7 @@ namespace RENSARIO.PhysicsTools
         private Rigidbody rigid;
 
         /// <summary>
-        /// Current rotate speed of the Rigidbody.
+        /// How strongly the body is righted; zero turns the stabilizer off.
         /// </summary>
         
         [SerializeField] private float speed;
